@@ -1,0 +1,20 @@
+using MxAkavache;
+using System.Reactive.Linq;
+using System.Windows.Controls;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using WPFFolderBrowser;
+
+namespace MxExcelAddInUI
+{
+    /// <summary>
+    /// Holds no state, and the constructor does nothing.
+    /// </summary>
+    public class DirectoryWorkspaceViewModel
+    {
+
+        public DirectoryWorkspaceViewModel()
+        {
+        }
+    }
+}
