@@ -1,4 +1,3 @@
-using MxAkavache;
 using System.Reactive.Linq;
 using System.Windows.Controls;
 using Newtonsoft.Json;

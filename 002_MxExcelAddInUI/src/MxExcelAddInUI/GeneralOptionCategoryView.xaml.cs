@@ -1,5 +1,3 @@
-using Accord.Math;
-using Accord.Math.Optimization;
 using Newtonsoft.Json;
 using System;
 using System.Windows;
@@ -156,9 +154,22 @@ namespace MxExcelAddInUI
             }
         }
 
+        /// <summary>
+        /// Fills the editor box with the IDLE of the configured Python folder; the box stays as it
+        /// is when that folder has none.
+        /// </summary>
         private void PythonEditorDetectButton_Click(object sender, RoutedEventArgs e)
         {
-
+            foreach (var editor in new[] { @"Lib\idlelib\idle.bat", @"Lib\idlelib\idle.pyw" })
+            {
+                var file = System.IO.Path.Combine(pythonDirTb_.Text, editor);
+                if (File.Exists(file))
+                {
+                    pythonEditorFileTb_.Text = file;
+                    ViewModel_.PythonEditorFile_ = file;
+                    return;
+                }
+            }
         }
 
 

@@ -118,10 +118,10 @@ namespace MxExcelAddInUI
                 JObject jo = JObject.Parse(SettingJson_.JsonStr_);
 
                 MxSettingViewModel vm = JsonConvert.DeserializeObject<MxSettingViewModel>(SettingJson_.JsonStr_);
-                // Only General and Data are taken from the file. The Git category keeps its
-                // in-memory instance.
+                // All three categories are taken from the file, the Git category's URLs too.
                 GeneralOptionCategory_ = vm.GeneralOptionCategory_;
                 DataOptionCategory_ = vm.DataOptionCategory_;
+                GitOptionCategory_ = vm.GitOptionCategory_;
             }
             catch(Exception ex)
             {

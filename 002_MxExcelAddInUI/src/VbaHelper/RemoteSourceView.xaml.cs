@@ -1,4 +1,3 @@
-using FastWpfGrid;
 using System;
 using System.Windows;
 using System.Windows.Controls;

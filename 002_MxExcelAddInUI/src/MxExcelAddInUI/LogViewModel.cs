@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace MxExcelAddInUI
+{
+    /// <summary>
+    /// Keeps the lines the add-in logs. addOutput may be called from any thread.
+    /// </summary>
+    public class LogViewModel
+    {
+        readonly List<string> lines_ = new List<string>();
+
+        public void addOutput(string output)
+        {
+            lock (lines_)
+            {
+                lines_.Add(output);
+            }
+        }
+
+        /// <summary>A copy of the lines logged so far, oldest first.</summary>
+        public List<string> Lines_
+        {
+            get { lock (lines_) { return new List<string>(lines_); } }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.IO;
+using Microsoft.Office.Core;
+
+namespace MxExcelAddInUI
+{
+    /// <summary>
+    /// The add-in's ribbon tab: Ribbon.xml names one button per pane or command, and each onAction
+    /// is a method here.
+    /// </summary>
+    public class Ribbon : IRibbonExtensibility
+    {
+        public string GetCustomUI(string RibbonID)
+        {
+            using (var stream = typeof(Ribbon).Assembly.GetManifestResourceStream("MxExcelAddInUI.Ribbon.xml"))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
+        public void OnSettings(IRibbonControl control)
+        {
+            ControlWindowHostingHelper.Center("Settings", ThisAddIn.MxSettingViewModel_.view());
+        }
+    }
+}
