@@ -4,5 +4,11 @@ namespace Microsoft.Office.Interop.Excel
 {
     public class Application
     {
+        public Workbook ActiveWorkbook { get; set; } = new Workbook();
+    }
+
+    public class Workbook
+    {
+        public Microsoft.Vbe.Interop.VBProject VBProject { get; } = new Microsoft.Vbe.Interop.VBProject();
     }
 }

@@ -22,5 +22,10 @@ namespace MxExcelAddInUI
         {
             ControlWindowHostingHelper.Center("Settings", ThisAddIn.MxSettingViewModel_.view());
         }
+
+        public void OnPackageManager(IRibbonControl control)
+        {
+            ControlWindowHostingHelper.Center("Package Manager", new VbaHelper.PackageManagerViewModel().view());
+        }
     }
 }

@@ -195,6 +195,7 @@ namespace VbaHelper
                     if(existedComponent != null)
                     {
                         existedComponent.parsing_code(code);
+                        this.WorkBook_.action_to_component(existedComponent, SourceItem.ActionComponent.Overwrite);
                     }
                     else
                     {
@@ -213,8 +214,32 @@ namespace VbaHelper
             }
         }
 
-        public void update_package(PackageItem packageItem, PackageItem.Option option = null)
+        /// <summary>
+        /// Replaces the package's modules that the workbook holds with their downloaded code, as
+        /// install_package does for modules already there, and marks the package Installed.
+        /// </summary>
+        public async void update_package(PackageItem packageItem, PackageItem.Option option = null)
         {
+            try
+            {
+                ThisAddIn.LogViewModel_.addOutput("update package start...");
+                foreach (var module in packageItem.PackageInfo_.ComponentInfos_)
+                {
+                    var existedComponent = this.WorkBook_.ComponentItems_.FirstOrDefault(i => i.Name_ == module.Name_);
+                    if (existedComponent == null)
+                        continue;
+                    existedComponent.parsing_code(await module.download_code());
+                    this.WorkBook_.action_to_component(existedComponent, SourceItem.ActionComponent.Overwrite);
+                }
+
+                packageItem.PackageInfo_.Status_ = PackageItemStatus.Installed;
+                ThisAddIn.LogViewModel_.addOutput("update package complete...");
+                MessageBox.Show("Update Complete", "Update", MessageBoxButton.OK, MessageBoxImage.Information);
+            }
+            catch (Exception ee)
+            {
+                MessageBox.Show(ee.Message, "Update", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
