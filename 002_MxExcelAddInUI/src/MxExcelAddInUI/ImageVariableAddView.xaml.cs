@@ -46,6 +46,7 @@ namespace MxExcelAddInUI {
             if (NameDuplicationCheck.NameContain(ExistNames_, nameTb_.Text)) {
                 messageLb_.Visibility = Visibility.Visible;
                 okBtn_.Content = "Overwrite";
+                okBtn_.IsEnabled = true;
                 nameTb_.BorderBrush = Brushes.Red;
             } else if (!NameDuplicationCheck.NameValid(nameTb_.Text)) {
                 messageLb_.Visibility = Visibility.Visible;

@@ -73,6 +73,7 @@ namespace MxExcelAddInUI
             {
                 messageLb_.Visibility = Visibility.Visible;
                 okBtn_.Content = "Overwrite";
+                okBtn_.IsEnabled = true;
                 nameTb_.BorderBrush = Brushes.Red;
                 return;
             }

@@ -23,6 +23,21 @@ namespace MxExcelAddInUI
             ControlWindowHostingHelper.Center("Settings", ThisAddIn.MxSettingViewModel_.view());
         }
 
+        public void OnMatrixVariable(IRibbonControl control)
+        {
+            new MatrixVariableAddCommand(ThisAddIn.MxVariableViewModel_.CurrentWorkspace_).Execute(null);
+        }
+
+        public void OnFormattingVariable(IRibbonControl control)
+        {
+            new FormattingAddCommand(ThisAddIn.MxVariableViewModel_.CurrentWorkspace_).Execute(null);
+        }
+
+        public void OnImageVariable(IRibbonControl control)
+        {
+            new ImageVariableAddCommand(ThisAddIn.MxVariableViewModel_.CurrentWorkspace_).Execute(null);
+        }
+
         public void OnPackageManager(IRibbonControl control)
         {
             ControlWindowHostingHelper.Center("Package Manager", new VbaHelper.PackageManagerViewModel().view());

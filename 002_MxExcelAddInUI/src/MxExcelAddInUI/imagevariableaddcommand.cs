@@ -103,7 +103,7 @@ namespace MxExcelAddInUI {
                         // given in the constructor.
                         ivavm.SelectedImage_.Save(stream, ImageFormat.Bmp);
 
-                        WorkspaceVM_.add_variable(mmd, stream.GetBuffer());
+                        WorkspaceVM_.add_variable(mmd, stream.ToArray());
                     }
                 }
 
