@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace MxExcelAddInUI
@@ -9,12 +10,16 @@ namespace MxExcelAddInUI
     {
         readonly List<string> lines_ = new List<string>();
 
+        /// <summary>Raised with each new line, on the thread that logged it.</summary>
+        public event Action<string> OutputAdded;
+
         public void addOutput(string output)
         {
             lock (lines_)
             {
                 lines_.Add(output);
             }
+            OutputAdded?.Invoke(output);
         }
 
         /// <summary>A copy of the lines logged so far, oldest first.</summary>

@@ -38,6 +38,13 @@ namespace MxExcelAddInUI
             new ImageVariableAddCommand(ThisAddIn.MxVariableViewModel_.CurrentWorkspace_).Execute(null);
         }
 
+        public void OnScript(IRibbonControl control)
+        {
+            var vm = new ScriptViewModel();
+            vm.initialize();
+            ControlWindowHostingHelper.Center("Script", vm.view());
+        }
+
         public void OnPackageManager(IRibbonControl control)
         {
             ControlWindowHostingHelper.Center("Package Manager", new VbaHelper.PackageManagerViewModel().view());

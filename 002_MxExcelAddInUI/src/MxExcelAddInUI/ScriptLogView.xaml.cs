@@ -43,14 +43,43 @@ namespace MxExcelAddInUI
             InitializeComponent();
         }
 
+        /// <summary>Shows the log's lines, and each new one as it comes from any thread.</summary>
         public void setViewModel(ScriptLogViewModel vm)
         {
+            if (ViewModel_ != null)
+            {
+                ViewModel_.OutputAdded -= ViewModel__OutputAdded;
+            }
             ViewModel_ = vm;
             mainGrid_.DataContext = ViewModel_;
+            logTb_.Text = "";
+            if (ViewModel_ != null)
+            {
+                ViewModel_.OutputAdded += ViewModel__OutputAdded;
+                foreach (var line in ViewModel_.Lines_)
+                {
+                    logTb_.Text += line + Environment.NewLine;
+                }
+            }
         }
 
+        private void ViewModel__OutputAdded(string line)
+        {
+            Dispatcher.BeginInvoke((Action)(() =>
+            {
+                logTb_.Text += line + Environment.NewLine;
+                scrollViewer_.ScrollToEnd();
+            }));
+        }
+
+        /// <summary>Writes the log's lines to a file the user picks.</summary>
         private void ExportButton_Click(object sender, RoutedEventArgs e)
         {
+            var dlg = new SaveFileDialog { Filter = "Log (*.log)|*.log|All files (*.*)|*.*", FileName = "script.log" };
+            if (ViewModel_ != null && dlg.ShowDialog() == true)
+            {
+                System.IO.File.WriteAllLines(dlg.FileName, ViewModel_.Lines_);
+            }
         }
 
         /// <summary>

@@ -234,10 +234,10 @@ namespace MxExcelAddInUI
             foreach (var ws in ThisAddIn.MxVariableViewModel_.WorkspaceVMList_)
             {
                 sb.AppendLine("# " + ws.MetaData_.Name_);
-                // The workspace name is used both as a Python identifier and inside single quotes.
-                // Example: workspace "sales" gives sales = mxdex.Workspace('sales') # followed by
-                // its description.
-                sb.AppendLine(ws.MetaData_.Name_ + " = mxdex.Workspace(" +
+                // The workspace's Key_ names the Python object, as each variable line reaches it by
+                // its WorkspaceKey_; the name goes inside single quotes. Example: key "ws1" and
+                // name "sales" give ws1 = mxdex.Workspace('sales') # followed by its description.
+                sb.AppendLine(ws.MetaData_.Key_ + " = mxdex.Workspace(" +
                     "'" + ws.MetaData_.Name_ + "') " + 
                     "# " + ws.MetaData_.Description_);
 
