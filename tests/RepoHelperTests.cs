@@ -97,5 +97,32 @@ namespace Tests
             RepoHelper.set_remote(dir_, "https://example.invalid/a.git");
             Assert.ThrowsAny<Exception>(() => RepoHelper.set_remote(dir_, "https://example.invalid/b.git"));
         }
+
+        [Fact]
+        public void Pull_MergesTheRemoteBranchAndRefusesAConflict()
+        {
+            RepoHelper.init(dir_);
+            Write("a.bas", "first");
+            RepoHelper.commit(dir_, "one");
+            var local = dir_ + "_local";
+            try
+            {
+                RepoHelper.clone(dir_, local);
+                Write("a.bas", "second");
+                var second = RepoHelper.commit(dir_, "two");
+
+                RepoHelper.pull(local, dir_);
+                Assert.Equal(second.id, RepoHelper.current_commit(local));
+                Assert.Equal("second", File.ReadAllText(Path.Combine(local, "a.bas")));
+
+                Write("a.bas", "third");
+                RepoHelper.commit(dir_, "three");
+                File.WriteAllText(Path.Combine(local, "a.bas"), "other");
+                var mine = RepoHelper.commit(local, "mine");
+                Assert.Equal("merge conflict - " + dir_, Assert.Throws<Exception>(() => RepoHelper.pull(local, dir_)).Message);
+                Assert.Equal(mine.id, RepoHelper.current_commit(local));
+            }
+            finally { TestUtil.DeleteDirectory(local); }
+        }
     }
 }

@@ -311,6 +311,42 @@ namespace GitHelper
         }
 
         /// <summary>
+        /// 从远程仓库拉取当前分支
+        /// Fetches the remote repository's branch of the current branch's name and merges it into
+        /// the current branch; a conflicting merge throws and leaves the conflicts in the index.
+        /// </summary>
+        /// <param name="path"></param>
+        /// <param name="remote_url">URL or path of the remote repository</param>
+        public static void pull(String path, string remote_url)
+        {
+            using (var repo = new Repository(path))
+            {
+                String branchName = repo.Head.FriendlyName;
+                String fetchedRef = "refs/pull/" + branchName;
+                // Fetch takes a remote's name, so the URL stands as a remote only for this fetch.
+                repo.Network.Remotes.Add("pull", remote_url);
+                try
+                {
+                    Commands.Fetch(repo, "pull", new[] { "+refs/heads/" + branchName + ":" + fetchedRef }, null, "pull");
+                }
+                finally
+                {
+                    repo.Network.Remotes.Remove("pull");
+                }
+
+                Commit fetched = repo.Lookup<Commit>(fetchedRef);
+                repo.Refs.Remove(fetchedRef);
+
+                Signature signer = new Signature(WindowsIdentity.GetCurrent().Name, "@excel", DateTime.Now);
+                MergeResult result = repo.Merge(fetched, signer, new MergeOptions());
+                if (result.Status == MergeStatus.Conflicts)
+                {
+                    throw new Exception("merge conflict - " + remote_url);
+                }
+            }
+        }
+
+        /// <summary>
         /// 回滚到某次提交
         /// </summary>
         /// <param name="path"></param>

@@ -45,6 +45,22 @@ namespace MxExcelAddInUI
             ControlWindowHostingHelper.Center("Script", vm.view());
         }
 
+        /// <summary>
+        /// The settings' git repository beside the workbook; the remote repositories list is saved
+        /// when the window closes.
+        /// </summary>
+        public void OnRepository(IRibbonControl control)
+        {
+            var repository = new VbaHelper.GitLocalSourceItem(ThisAddIn.MxSettingViewModel_.GitOptionCategory_.repo_path);
+            repository.load();
+            var workBook = new VbaHelper.WorkBook();
+            workBook.load();
+            var view = new VbaHelper.RepositoryView();
+            view.setViewModel(repository, workBook);
+            ControlWindowHostingHelper.Center("VBA Repository", view);
+            repository.RemoteSourceViewModel_.save();
+        }
+
         public void OnPackageManager(IRibbonControl control)
         {
             ControlWindowHostingHelper.Center("Package Manager", new VbaHelper.PackageManagerViewModel().view());

@@ -342,11 +342,11 @@ namespace VbaHelper
                 {
                     throw new System.Exception("Module does not exist - " + componentItem.Name_);
                 }
-                ComponentItems_.Remove(componentItem);
+                ComponentItems_.Remove(exist);
 
 
                 // File.Delete does not throw when the file is already gone.
-                File.Delete(System.IO.Path.Combine(ComponentPath_, componentItem.FileName_));
+                File.Delete(System.IO.Path.Combine(ComponentPath_, exist.FileName_));
                                 
             }
             catch (System.Exception e)
@@ -363,11 +363,28 @@ namespace VbaHelper
         #region Git Procedure
 
         /// <summary>
-        /// pull (fetch) the update from remote repository
+        /// The remote repositories list; its chosen item is the one pull_from_remote pulls from.
+        /// </summary>
+        public RemoteSourceViewModel RemoteSourceViewModel_ { get; } = new RemoteSourceViewModel();
+
+        /// <summary>
+        /// pull (fetch) the update from remote repository chosen in RemoteSourceViewModel_ into the
+        /// current branch, then reload branches, commits and components
         /// </summary>
         public void pull_from_remote()
         {
+            var remote = RemoteSourceViewModel_.CurrentRemoteSourceItem_;
+            if (remote == null)
+            {
+                throw new Exception("no remote repository is chosen");
+            }
+            ThisAddIn.LogViewModel_.addOutput("pull -> " + remote.URL_);
+            GitHelper.RepoHelper.pull(Path_, remote.URL_);
 
+            BranchItems_.Clear();
+            CurrentBranchItem_ = null;
+            CurrentCommitItem_ = null;
+            load();
         }
 
 

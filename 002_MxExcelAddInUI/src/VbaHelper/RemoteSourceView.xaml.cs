@@ -33,7 +33,17 @@ namespace VbaHelper
         /// <param name="e"></param>
         private void checkURLButton_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                var item = new RemoteSourceItem(urlTb_.Text);
+                item.check_valid();
+                isValidLb_.Content = item.IsValid_ ? "valid" : "invalid";
+            }
+            catch (Exception ex)
+            {
+                isValidLb_.Content = "invalid";
+                System.Windows.MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>
@@ -59,7 +69,7 @@ namespace VbaHelper
 
         private void remoteRepoListView__SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            ViewModel_.CurrentRemoteSourceItem_ = remoteRepoListView_.SelectedItem as RemoteSourceItem;
         }
     }
 }
