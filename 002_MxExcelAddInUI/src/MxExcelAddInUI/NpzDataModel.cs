@@ -176,10 +176,7 @@ namespace MxExcelAddInUI
                     if (names[1] == "")
                         ShapeCol_ = 1;
                     else
-                    {
-                        int n = Convert.ToInt32(names[1].Substring(0, names[1].Length - 1));
-                        ShapeCol_ = n;
-                    }   
+                        ShapeCol_ = Convert.ToInt32(names[1].Replace("L", ""));
                 }
                 IsCustom_ = false;
                 TotalByte_ = DataTypeByte_;
@@ -448,6 +445,21 @@ namespace MxExcelAddInUI
         }
 
 
+        /// <summary>
+        /// The size of a zip entry from its local header; numpy writes 0xFFFFFFFF there and the
+        /// size into the zip64 extra field (id 1, whose first 8 bytes are the uncompressed size).
+        /// </summary>
+        static long entry_size(byte[] local_header, byte[] extra)
+        {
+            uint size = BitConverter.ToUInt32(local_header, 22);
+            for (int i = 0; size == 0xFFFFFFFF && i + 4 <= extra.Length; i += 4 + BitConverter.ToUInt16(extra, i + 2))
+            {
+                if (BitConverter.ToUInt16(extra, i) == 1)
+                    return (long)BitConverter.ToUInt64(extra, i + 4);
+            }
+            return size;
+        }
+
         // read database list one by one
         public override List<Database> read_database_list()  // for provider1
         {
@@ -499,7 +511,7 @@ namespace MxExcelAddInUI
 
                 try
                 {
-                    uint data_stream_length = System.BitConverter.ToUInt32(originalheader_arr, 22);
+                    long data_stream_length = entry_size(originalheader_arr, extra_buffer);
                     binaryReader.BaseStream.Seek(origin_position, SeekOrigin.Begin);
                     binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
                 }
@@ -576,7 +588,7 @@ namespace MxExcelAddInUI
                 }
                 try
                 {
-                    uint data_stream_length = System.BitConverter.ToUInt32(originalheader_arr, 22);
+                    long data_stream_length = entry_size(originalheader_arr, extra_buffer);
                     binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
                 }
                 catch (Exception e)
