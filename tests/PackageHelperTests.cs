@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using GitHelper;
 using Xunit;
 
@@ -23,35 +24,34 @@ namespace Tests
         }
 
         [Fact]
-        public void PackageSource_FetchesListsInfoAndCode()
+        public async Task PackageSource_FetchesListsInfoAndCode()
         {
-            Assert.Contains("\"StrUtil\"", PackageHelper.package_list_all_jsonStr(PackageHost.SampleSourceUrl).Result);
-            var list = PackageHelper.package_list_all_jsonObj(PackageHost.SampleSourceUrl).Result;
+            Assert.Contains("\"StrUtil\"", await PackageHelper.package_list_all_jsonStr(PackageHost.SampleSourceUrl));
+            var list = await PackageHelper.package_list_all_jsonObj(PackageHost.SampleSourceUrl);
             Assert.Equal(new[] { "StrUtil", "MathUtil" }, list.Keys);
             Assert.Equal(PackageHost.StrUtilUrl, list["StrUtil"].project_url);
 
-            Assert.Contains("\"Stack\"", PackageHelper.package_info_jsonStr(PackageHost.StrUtilUrl).Result);
-            var info = PackageHelper.package_info_jsonCls(PackageHost.StrUtilUrl).Result;
+            Assert.Contains("\"Stack\"", await PackageHelper.package_info_jsonStr(PackageHost.StrUtilUrl));
+            var info = await PackageHelper.package_info_jsonCls(PackageHost.StrUtilUrl);
             Assert.Equal("1.2.0", info.version);
             Assert.Equal("2024-03-05", info.update_date);
             Assert.Equal("class", info.components["Stack"].comp_type);
             Assert.Null(info.references);
 
-            Assert.StartsWith("Attribute VB_Name = \"StrUtil\"", PackageHelper.component_code(PackageHost.StrUtilUrl, "StrUtil", "module").Result);
-            Assert.StartsWith("VERSION 1.0 CLASS", PackageHelper.component_code(PackageHost.StrUtilUrl, "Stack", "class").Result);
-            Assert.Contains("mathutil>=0.3", PackageHelper.requirements(PackageHost.StrUtilUrl).Result);
-            Assert.Contains("\"MathUtil\"", PackageHelper.sample_packageInfo_list_all(PackageHost.SampleSourceUrl).Result);
+            Assert.StartsWith("Attribute VB_Name = \"StrUtil\"", await PackageHelper.component_code(PackageHost.StrUtilUrl, "StrUtil", "module"));
+            Assert.StartsWith("VERSION 1.0 CLASS", await PackageHelper.component_code(PackageHost.StrUtilUrl, "Stack", "class"));
+            Assert.Contains("mathutil>=0.3", await PackageHelper.requirements(PackageHost.StrUtilUrl));
+            Assert.Contains("\"MathUtil\"", await PackageHelper.sample_packageInfo_list_all(PackageHost.SampleSourceUrl));
         }
 
         [Fact]
-        public void PackageSource_MissingFileAndArrayListFail()
+        public async Task PackageSource_MissingFileAndArrayListFail()
         {
             // a class asked for as a module: no such .bas file
-            Assert.ThrowsAny<Exception>(() => PackageHelper.component_code(PackageHost.StrUtilUrl, "Stack", "module").Result);
+            await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => PackageHelper.component_code(PackageHost.StrUtilUrl, "Stack", "module"));
             var arraySource = "http://127.0.0.1:" + host_.ArrayPort_ + "/github.com/bad/list";
-            Assert.Contains("project_url", PackageHelper.package_list_all_jsonStr(arraySource).Result);
-            var e = Assert.ThrowsAny<Exception>(() => PackageHelper.package_list_all_jsonObj(arraySource).Result);
-            Assert.IsType<Newtonsoft.Json.JsonSerializationException>(e.GetBaseException());
+            Assert.Contains("project_url", await PackageHelper.package_list_all_jsonStr(arraySource));
+            await Assert.ThrowsAsync<Newtonsoft.Json.JsonSerializationException>(() => PackageHelper.package_list_all_jsonObj(arraySource));
         }
     }
 }

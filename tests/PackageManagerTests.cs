@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using GitHelper;
 using VbaHelper;
 using Xunit;
@@ -13,9 +14,9 @@ namespace Tests
         public PackageManagerTests(PackageHost host) { }
 
         [Fact]
-        public void CreateFrom_FetchedPackageInfo_KeepsComponentsInOrderAndDownloadsTheirCode()
+        public async Task CreateFrom_FetchedPackageInfo_KeepsComponentsInOrderAndDownloadsTheirCode()
         {
-            var json = PackageHelper.package_info_jsonCls(PackageHost.StrUtilUrl).Result;
+            var json = await PackageHelper.package_info_jsonCls(PackageHost.StrUtilUrl);
             var item = RemotePackageItem.CreateFrom("StrUtil", json);
 
             Assert.True(item.IsInstallable_);
@@ -24,7 +25,7 @@ namespace Tests
             Assert.Equal(new[] { "StrUtil:module", "Stack:class" },
                 item.PackageInfo_.ComponentInfos_.Select(c => c.Name_ + ":" + c.Type_));
             Assert.All(item.PackageInfo_.ComponentInfos_, c => Assert.Equal("not downloaded", c.CodeContext_));
-            Assert.StartsWith("VERSION 1.0 CLASS", item.PackageInfo_.ComponentInfos_[1].download_code().Result);
+            Assert.StartsWith("VERSION 1.0 CLASS", await item.PackageInfo_.ComponentInfos_[1].download_code());
         }
 
         static PackageHelper.PackageInfojson Json(string version = "1.0", string date = "2024-01-31")
@@ -70,12 +71,12 @@ namespace Tests
         }
 
         [Fact]
-        public void DefaultPackage_ModulesGiveTheirEmbeddedCode()
+        public async Task DefaultPackage_ModulesGiveTheirEmbeddedCode()
         {
             var item = new DefaultPackageItem();
             Assert.Equal(PackageItemStatus.NotInstalled, item.PackageInfo_.Status_);
-            var codes = item.PackageInfo_.ComponentInfos_.Select(c => c.download_code().Result).ToList();
-            Assert.Equal(2, codes.Count);
+            var codes = await Task.WhenAll(item.PackageInfo_.ComponentInfos_.Select(c => c.download_code()));
+            Assert.Equal(2, codes.Length);
             Assert.StartsWith("Attribute VB_Name = \"UserFunctions\"", codes[0]);
             Assert.StartsWith("Attribute VB_Name = \"Finance\"", codes[1]);
         }
