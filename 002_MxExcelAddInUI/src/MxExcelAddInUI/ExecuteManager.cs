@@ -24,8 +24,9 @@ namespace MxExcelAddInUI
                     CreateNoWindow = true,
                 },
             };
-            process.OutputDataReceived += (s, e) => { if (e.Data != null) LogViewModel_.addOutput(e.Data); };
-            process.ErrorDataReceived += (s, e) => { if (e.Data != null) LogViewModel_.addOutput(e.Data); };
+            DataReceivedEventHandler toLog = (s, e) => { if (e.Data != null) LogViewModel_.addOutput(e.Data); };
+            process.OutputDataReceived += toLog;
+            process.ErrorDataReceived += toLog;
             process.Start();
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
