@@ -68,11 +68,14 @@ namespace Tests
         {
             var log = new LogViewModel();
             var interpreter = Interpreter(log);
-            var process = interpreter.ExecuteManager_.execute(Script(interpreter,
+            var process = interpreter.ExecuteManager_.run_script(Script(interpreter,
                 "import time\nprint('started')\ntime.sleep(60)\nprint('finished')\n"));
             for (int i = 0; i < 100 && !log.Lines_.Contains("started"); i++)
                 Thread.Sleep(100);
+            // The editor or pip, started after the script, does not change what Stop ends.
+            var editor = interpreter.ExecuteManager_.execute(Script(interpreter, "import time\ntime.sleep(3)\n"));
             interpreter.ExecuteManager_.stop();
+            Assert.False(editor.HasExited);
             Assert.True(process.WaitForExit(10000));
             Assert.DoesNotContain("finished", log.Lines_);
             Assert.Contains("stopped.", log.Lines_);

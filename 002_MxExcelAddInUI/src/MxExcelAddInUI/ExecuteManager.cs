@@ -30,11 +30,17 @@ namespace MxExcelAddInUI
             process.Start();
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            process_ = process;
             return process;
         }
 
-        /// <summary>Stops the program started last, when it still runs.</summary>
+        /// <summary>Starts the script as execute does; it is the one that stop() ends.</summary>
+        public Process run_script(RunExecuteInfo info)
+        {
+            process_ = execute(info);
+            return process_;
+        }
+
+        /// <summary>Stops the script started last by run_script, when it still runs.</summary>
         public void stop()
         {
             if (process_ != null && !process_.HasExited)

@@ -160,15 +160,12 @@ namespace MxExcelAddInUI
         /// </summary>
         private void PythonEditorDetectButton_Click(object sender, RoutedEventArgs e)
         {
-            foreach (var editor in new[] { @"Lib\idlelib\idle.bat", @"Lib\idlelib\idle.pyw" })
+            // idle.bat, not idle.pyw: the editor is started without the shell, so it must be a program.
+            var file = System.IO.Path.Combine(pythonDirTb_.Text, @"Lib\idlelib\idle.bat");
+            if (File.Exists(file))
             {
-                var file = System.IO.Path.Combine(pythonDirTb_.Text, editor);
-                if (File.Exists(file))
-                {
-                    pythonEditorFileTb_.Text = file;
-                    ViewModel_.PythonEditorFile_ = file;
-                    return;
-                }
+                pythonEditorFileTb_.Text = file;
+                ViewModel_.PythonEditorFile_ = file;
             }
         }
 

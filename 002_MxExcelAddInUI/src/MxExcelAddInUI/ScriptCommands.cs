@@ -24,7 +24,14 @@ namespace MxExcelAddInUI
 
         public void Execute(object parameter)
         {
-            executeManager_.execute((RunExecuteInfo)parameter);
+            try
+            {
+                executeManager_.execute((RunExecuteInfo)parameter);
+            }
+            catch (Exception e)
+            {
+                executeManager_.LogViewModel_.addOutput("execute fail : " + e.Message);
+            }
         }
 
         public event EventHandler CanExecuteChanged
@@ -99,7 +106,7 @@ namespace MxExcelAddInUI
         public override void Execute(object parameter)
         {
             ViewModel_.SaveScriptCommand_.Execute(null);
-            ViewModel_.Interpreter_.ExecuteManager_.execute(new RunExecuteInfo
+            ViewModel_.Interpreter_.ExecuteManager_.run_script(new RunExecuteInfo
             {
                 ProgramFilePath_ = ViewModel_.Interpreter_.PythonFile_,
                 Args_ = "-u \"" + ViewModel_.SourceFile_.FullName + "\"",

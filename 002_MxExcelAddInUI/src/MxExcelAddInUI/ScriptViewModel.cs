@@ -310,10 +310,10 @@ namespace MxExcelAddInUI
             // writes UTF-8 without a byte order mark, which matches the coding line in header().
             File.WriteAllText(temp_path, Source_);
 
-            // The editor receives the path of the file just written as its argument.
+            // The editor receives the path of the file just written as its argument, quoted.
             EditorRunExecuteInfo_ = new RunExecuteInfo() {
                 ProgramFilePath_ = ThisAddIn.MxSettingViewModel_.GeneralOptionCategory_.PythonEditorFile_,
-                Args_ = temp_path
+                Args_ = "\"" + temp_path + "\""
             };
 
             // Evaluated once here, so a later change to the editor path takes effect only when
