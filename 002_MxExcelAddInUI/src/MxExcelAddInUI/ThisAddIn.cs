@@ -31,6 +31,10 @@ namespace MxExcelAddInUI
             LogViewModel_ = new LogViewModel();
             MxSettingViewModel_ = new MxSettingViewModel();
             MxSettingViewModel_.load();
+            // The settings dialog's OK needs the General page's folders to exist.
+            var general = MxSettingViewModel_.GeneralOptionCategory_;
+            foreach (var dir in new[] { general.RepositoryDirectory_, general.ExportDirectory_, general.LogDirectory_ })
+                System.IO.Directory.CreateDirectory(dir);
             MxVariableViewModel_ = new MxVariableViewModel();
             IsThisAddInStarted_ = true;
         }
