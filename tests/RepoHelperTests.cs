@@ -99,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Pull_MergesTheRemoteBranchAndRefusesAConflict()
+        public void Pull_MergesTheRemoteBranchAndRefusesAMissingBranchOrConflict()
         {
             RepoHelper.init(dir_);
             Write("a.bas", "first");
@@ -114,6 +114,12 @@ namespace Tests
                 RepoHelper.pull(local, dir_);
                 Assert.Equal(second.id, RepoHelper.current_commit(local));
                 Assert.Equal("second", File.ReadAllText(Path.Combine(local, "a.bas")));
+
+                var branch = RepoHelper.current_branch(local);
+                using (var repo = new LibGit2Sharp.Repository(local)) repo.Branches.Add("topic", repo.Head.Tip);
+                RepoHelper.check_out_to_branch(local, "topic");
+                Assert.Equal("branch does not exist - topic", Assert.Throws<Exception>(() => RepoHelper.pull(local, dir_)).Message);
+                RepoHelper.check_out_to_branch(local, branch);
 
                 Write("a.bas", "third");
                 RepoHelper.commit(dir_, "three");

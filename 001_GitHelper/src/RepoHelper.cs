@@ -335,6 +335,10 @@ namespace GitHelper
                 }
 
                 Commit fetched = repo.Lookup<Commit>(fetchedRef);
+                if (fetched == null)
+                {
+                    throw new Exception("branch does not exist - " + branchName);
+                }
                 repo.Refs.Remove(fetchedRef);
 
                 Signature signer = new Signature(WindowsIdentity.GetCurrent().Name, "@excel", DateTime.Now);

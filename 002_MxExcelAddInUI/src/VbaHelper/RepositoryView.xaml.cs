@@ -67,17 +67,20 @@ namespace VbaHelper
 
         private void CommitButton_Click(object sender, RoutedEventArgs e)
         {
-            if (Repository_.is_noting_to_commit())
+            run(() =>
             {
-                MessageBox.Show("Nothing to commit.");
-                return;
-            }
-            var vm = new CommitInfoViewModel
-            {
-                CommitStatus_ = string.Join(Environment.NewLine, RepoHelper.status_list(Repository_.Path_)),
-            };
-            if (ControlWindowHostingHelper.Center("Commit", vm.view()))
-                run(() => Repository_.commit(vm.Message_ ?? ""));
+                if (Repository_.is_noting_to_commit())
+                {
+                    MessageBox.Show("Nothing to commit.");
+                    return;
+                }
+                var vm = new CommitInfoViewModel
+                {
+                    CommitStatus_ = string.Join(Environment.NewLine, RepoHelper.status_list(Repository_.Path_)),
+                };
+                if (ControlWindowHostingHelper.Center("Commit", vm.view()))
+                    Repository_.commit(vm.Message_ ?? "");
+            });
         }
 
         private void PullButton_Click(object sender, RoutedEventArgs e)
