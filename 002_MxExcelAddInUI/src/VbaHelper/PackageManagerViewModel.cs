@@ -216,13 +216,15 @@ namespace VbaHelper
 
         /// <summary>
         /// Replaces the package's modules that the workbook holds with their downloaded code, as
-        /// install_package does for modules already there, and marks the package Installed.
+        /// install_package does for modules already there, and marks the package Installed. When
+        /// the workbook holds none of them, the status stays and the error is shown.
         /// </summary>
         public async void update_package(PackageItem packageItem, PackageItem.Option option = null)
         {
             try
             {
                 ThisAddIn.LogViewModel_.addOutput("update package start...");
+                bool isUpdated = false;
                 foreach (var module in packageItem.PackageInfo_.ComponentInfos_)
                 {
                     var existedComponent = this.WorkBook_.ComponentItems_.FirstOrDefault(i => i.Name_ == module.Name_);
@@ -230,7 +232,10 @@ namespace VbaHelper
                         continue;
                     existedComponent.parsing_code(await module.download_code());
                     this.WorkBook_.action_to_component(existedComponent, SourceItem.ActionComponent.Overwrite);
+                    isUpdated = true;
                 }
+                if (!isUpdated)
+                    throw new Exception("no module of the package is in the workbook - " + packageItem.PackageInfo_.Name_);
 
                 packageItem.PackageInfo_.Status_ = PackageItemStatus.Installed;
                 ThisAddIn.LogViewModel_.addOutput("update package complete...");
