@@ -12,7 +12,6 @@ static class Program
 {
     class PressedControl : IRibbonControl
     {
-        public string Id { get; set; }
     }
 
     [STAThread]
@@ -35,7 +34,7 @@ static class Program
                 return 1;
             }
             ribbon.GetType().GetMethod((string)button.Attribute("onAction"))
-                .Invoke(ribbon, new object[] { new PressedControl { Id = args[0] } });
+                .Invoke(ribbon, new object[] { new PressedControl() });
         }
         addIn.ThisAddIn_Shutdown(addIn, EventArgs.Empty);
         foreach (var line in ThisAddIn.LogViewModel_.Lines_)

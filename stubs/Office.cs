@@ -10,6 +10,5 @@ namespace Microsoft.Office.Core
 
     public interface IRibbonControl
     {
-        string Id { get; }
     }
 }

@@ -22,8 +22,6 @@ namespace Microsoft.Vbe.Interop
     {
         readonly List<VBComponent> components_ = new List<VBComponent>();
 
-        public int Count { get { return components_.Count; } }
-
         /// <summary>A new empty component named Module1, Class1, ... after the first free number.</summary>
         public VBComponent Add(vbext_ComponentType ComponentType)
         {
@@ -39,17 +37,6 @@ namespace Microsoft.Vbe.Interop
         public void Remove(VBComponent VBComponent)
         {
             components_.Remove(VBComponent);
-        }
-
-        /// <summary>The component of that name, or at that 1-based position; throws when there is none.</summary>
-        public VBComponent Item(object index)
-        {
-            var found = index is int i
-                ? components_.ElementAtOrDefault(i - 1)
-                : components_.FirstOrDefault(c => string.Equals(c.Name, (string)index, StringComparison.OrdinalIgnoreCase));
-            if (found == null)
-                throw new ArgumentException("Subscript out of range: " + index);
-            return found;
         }
 
         public IEnumerator GetEnumerator()
