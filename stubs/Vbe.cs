@@ -1,6 +1,5 @@
 // Stand-in for the VBA project behind Excel (Microsoft.Vbe.Interop), which can't be had: a
 // workbook's components held in memory, with the members the add-in calls.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
