@@ -136,13 +136,9 @@ namespace GitHelper
 
 
 
-        /// <summary>
-        /// Unlike the other fetches, this builds a page URL rather than going through
-        /// get_package_url, and it is not host-specific.
-        /// </summary>
         public static async Task<String> requirements(String package_project_url)
         {
-            var url = package_project_url.TrimEnd('/') + "/blob/main/requirements.txt";
+            var url = get_package_url(package_project_url, "requirements.txt");
 
             return await client.GetStringAsync(url);
         }
@@ -166,12 +162,12 @@ namespace GitHelper
 
 
         /// <summary>
-        /// Reads packages_list.json from the master branch, whereas get_package_url always uses
-        /// main.
+        /// Reads packages_list.json as a raw file from the master branch, whereas get_package_url
+        /// always uses main.
         /// </summary>
         public static async Task<String> sample_packageInfo_list_all(String url)
         {
-            url = url.TrimEnd('/') + "/blob/master/packages_list.json";
+            url = get_package_url(url, "packages_list.json").Replace("/main/packages_list.json", "/master/packages_list.json");
             return await client.GetStringAsync(url);
 
         }
