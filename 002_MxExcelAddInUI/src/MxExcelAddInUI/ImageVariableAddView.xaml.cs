@@ -45,6 +45,7 @@ namespace MxExcelAddInUI {
 
             if (NameDuplicationCheck.NameContain(ExistNames_, nameTb_.Text)) {
                 messageLb_.Visibility = Visibility.Visible;
+                messageLb_.Content = "Name is Duplicated";
                 okBtn_.Content = "Overwrite";
                 okBtn_.IsEnabled = true;
                 nameTb_.BorderBrush = Brushes.Red;
@@ -55,6 +56,7 @@ namespace MxExcelAddInUI {
             } else {
                 messageLb_.Visibility = Visibility.Hidden;
                 okBtn_.IsEnabled = true;
+                okBtn_.Content = "OK";
                 nameTb_.BorderBrush = Brushes.Black;
             }
         }

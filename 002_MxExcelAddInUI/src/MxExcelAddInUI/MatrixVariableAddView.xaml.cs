@@ -72,6 +72,7 @@ namespace MxExcelAddInUI
             if (NameDuplicationCheck.NameContain(ExistNames_, nameTb_.Text))
             {
                 messageLb_.Visibility = Visibility.Visible;
+                messageLb_.Content = "Name is Duplicated";
                 okBtn_.Content = "Overwrite";
                 okBtn_.IsEnabled = true;
                 nameTb_.BorderBrush = Brushes.Red;
@@ -88,6 +89,7 @@ namespace MxExcelAddInUI
 
             messageLb_.Visibility = Visibility.Hidden;
             okBtn_.IsEnabled = true;
+            okBtn_.Content = "OK";
             nameTb_.BorderBrush = Brushes.Black;
 
         }

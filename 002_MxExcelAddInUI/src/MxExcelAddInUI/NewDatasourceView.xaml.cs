@@ -54,6 +54,7 @@ namespace MxExcelAddInUI
             }else if (NameDuplicationCheck.NameContain(ExistNames_, this.nameTb_.Text) == true)
             {
                 this.messageLb_.Visibility = System.Windows.Visibility.Visible;
+                this.messageLb_.Content = "Name is Duplicated";
                 this.okBtn_.Content = "Overwrite";
                 this.okBtn_.IsEnabled = true;
                 this.nameTb_.BorderBrush = System.Windows.Media.Brushes.Red;
@@ -66,9 +67,10 @@ namespace MxExcelAddInUI
             }
             else
             {
-                // A unique, valid name hides the message and restores the black border.
+                // A unique, valid name hides the message and restores the black border and the OK caption.
                 this.messageLb_.Visibility = System.Windows.Visibility.Collapsed;
                 this.okBtn_.IsEnabled = true;
+                this.okBtn_.Content = "OK";
                 this.nameTb_.BorderBrush = System.Windows.Media.Brushes.Black;
             }
         }
