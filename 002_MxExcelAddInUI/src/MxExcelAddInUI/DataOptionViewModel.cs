@@ -77,21 +77,21 @@ namespace MxExcelAddInUI
         {
             // async void, so callers cannot await it. IsValid_ changes only after the open attempt
             // finishes.
-            using (var Connection = new OleDbConnection(connectionStr_))
+            try
             {
-                try
+                using (var Connection = new OleDbConnection(connectionStr_))
                 {
                     // Open runs on a thread-pool thread, and the code after await resumes on the
                     // caller's context.
                     await Task.Run(() => Connection.Open());
                     IsValid_ = true;
                 }
-                catch (OleDbException)
-                {
-                    // Only OleDbException marks the connection invalid; any other exception leaves
-                    // this async void method.
-                    IsValid_ = false;
-                }
+            }
+            catch (Exception)
+            {
+                // Any failure, a malformed or empty connection string too, marks the connection
+                // invalid; nothing leaves this async void method.
+                IsValid_ = false;
             }
         }
 
