@@ -421,18 +421,23 @@ namespace VbaHelper
         {
             try
             {
-                // Flags are set only after the checkout returns. Any exception is swallowed,
-                // leaving state unchanged. CurrentBranchItem_ and earlier HEAD flags are not
-                // touched here.
+                // Flags are set only after the checkout returns: the earlier HEAD flags of every
+                // branch are cleared, and the checked-out branch becomes the current one. An
+                // exception leaves this state unchanged and goes on to the caller.
                 GitHelper.RepoHelper.check_out_to_commit(Path_, branchItem.Name_, commitItem.ID_ );
+                foreach (var item in BranchItems_)
+                {
+                    item.reset_commit_isHEAD();
+                }
                 branchItem.IsHEAD_ = true;
                 commitItem.IsHEAD_ = true;
+                CurrentBranchItem_ = branchItem;
                 CurrentCommitItem_ = commitItem;
 
             }
             catch(Exception )
             {
-
+                throw;
             }
 
         }

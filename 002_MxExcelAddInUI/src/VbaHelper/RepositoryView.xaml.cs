@@ -53,15 +53,7 @@ namespace VbaHelper
             if (commit == null)
                 return;
             var branch = Repository_.BranchItems_.First(b => b.CommitItems_.Contains(commit));
-            Repository_.check_out(branch, commit);
-            if (Repository_.CurrentCommitItem_ == commit)
-            {
-                foreach (var b in Repository_.BranchItems_)
-                    b.reset_commit_isHEAD();
-                branch.IsHEAD_ = true;
-                commit.IsHEAD_ = true;
-                Repository_.CurrentBranchItem_ = branch;
-            }
+            run(() => Repository_.check_out(branch, commit));
             Repository_.components_load();
         }
 
