@@ -248,16 +248,18 @@ namespace VbaHelper
         }
 
         /// <summary>
-        /// Uses a fresh WorkBook instance, not WorkBook_, and leaves IsInstalled_ and Status_ as
-        /// they were.
+        /// Removes the package's modules from WorkBook_ and marks them and the package not
+        /// installed.
         /// </summary>
         public void remove_package(PackageItem packageItem)
         {
-            var workBook = new WorkBook();
+            var workBook = this.WorkBook_;
             foreach (var module in packageItem.PackageInfo_.ComponentInfos_)
             {
                 workBook.remove_component(module.Name_);
+                module.IsInstalled_ = false;
             }
+            packageItem.PackageInfo_.Status_ = PackageItemStatus.NotInstalled;
         }
 
         /// <summary>
