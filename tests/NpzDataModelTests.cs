@@ -16,6 +16,11 @@ namespace Tests
     ///                    dtype=[('id', '&lt;i4'), ('value', '&lt;f8'), ('name', 'S5'), ('label', '&lt;U3'),
     ///                           ('flag', '?'), ('vec', '&lt;f8', (2, 3))])
     ///   np.savez('sample.npz', matrix=matrix, ints=ints, table=table)
+    /// and data/large.npz, whose first array is over 64 KiB, by:
+    ///   big = np.zeros((4100, 2))
+    ///   cells = np.array([([[1.5, 2.0], [3.0, 4.25]], [[1, 2], [3, -4]])],
+    ///                    dtype=[('f', '&lt;f4', (2, 2)), ('i', '&lt;i4', (2, 2))])
+    ///   np.savez('large.npz', big=big, cells=cells)
     /// </summary>
     public class NpzDataModelTests
     {
@@ -70,6 +75,22 @@ namespace Tests
         }
 
         [Fact]
+        public void LargeArchive_ListEndsAtTheCentralDirectory_Float32AndInt32MatrixFields()
+        {
+            var model = new NpzDataModel(Path.Combine(TestUtil.RepoRoot, "tests", "data", "large.npz"));
+            model.read_database_list();
+            Assert.Equal(new[] { "big:4100x2", "cells:1x2" }, model.DatabaseList_.Select(d => d.Name_ + ":" + d.Rows_ + "x" + d.Cols_));
+
+            Rows(model, "cells", 0, 0);
+            Assert.Equal(new double[,] { { 1.5, 2 }, { 3, 4.25 } }, model.get_array_data(model.DataList_[0], 0));
+            Assert.Equal(new double[,] { { 1, 2 }, { 3, -4 } }, model.get_array_data(model.DataList_[0], 1));
+
+            // a name the file doesn't hold: the columns stay as they were
+            model.load_data_column("missing");
+            Assert.Equal(new[] { "f", "i" }, model.ColumnInfoList_.Select(c => c.Name_));
+        }
+
+        [Fact]
         public void WriteCsv_SelectedColumns_WriteByteArr_HeaderThenRows()
         {
             var model = Open();
@@ -82,6 +103,11 @@ namespace Tests
                 model.write_csv(csv, "table", 0, 2);
                 Assert.Equal(new[] { "1,ab", "2,cdefg" }, File.ReadAllLines(csv));
                 Assert.Equal(2, model.FilterCount_);
+
+                model.load_data_column("ints");
+                model.ColumnInfoList_[0].IsSelected_ = true;
+                model.write_csv(csv, "ints", 1, 3);
+                Assert.Equal(new[] { "20", "30" }, File.ReadAllLines(csv));
             }
             finally { File.Delete(csv); }
 

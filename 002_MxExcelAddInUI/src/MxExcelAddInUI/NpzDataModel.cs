@@ -301,32 +301,33 @@ namespace MxExcelAddInUI
             DataList_.Clear();
 
             #region header_parsing
-            FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read);
-            BinaryReader binaryReader = new BinaryReader(strmRead);
-            NpzDatabase ndb = DatabaseList_.Where(d => d.Name_ == datasetname).First() as NpzDatabase;
-            if (ndb == null)
-                return;
-            binaryReader.BaseStream.Seek(ndb.DataStreamPosition_, System.IO.SeekOrigin.Begin);
-            Tuple<ulong, ulong> header_data = header_parsing(ndb.HeaderStr);
-            TotalRow_ = header_data.Item1;
-            MaxPage_ = Math.Round((decimal)(TotalRow_ / 1000)) + 1;
-
-            int end_row = Math.Min((int)TotalRow_ - 1, end);
-            int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
-            byte[] data_buffer = new byte[data_buffer_size];
-
-            int sum = 0;
-            int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
-            int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
-            bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
-
-            NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, start, end_row).ToArray();
-            foreach (NpzDataRow npzdatarow in npzdatarows)
+            using (FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                Data obj = new Data() { colums_ = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToArray() };
-                DataList_.Add(obj);
+                BinaryReader binaryReader = new BinaryReader(strmRead);
+                NpzDatabase ndb = DatabaseList_.Where(d => d.Name_ == datasetname).First() as NpzDatabase;
+                if (ndb == null)
+                    return;
+                binaryReader.BaseStream.Seek(ndb.DataStreamPosition_, System.IO.SeekOrigin.Begin);
+                Tuple<ulong, ulong> header_data = header_parsing(ndb.HeaderStr);
+                TotalRow_ = header_data.Item1;
+                MaxPage_ = Math.Round((decimal)(TotalRow_ / 1000)) + 1;
+
+                int end_row = Math.Min((int)TotalRow_ - 1, end);
+                int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
+                byte[] data_buffer = new byte[data_buffer_size];
+
+                int sum = 0;
+                int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
+                int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
+                bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
+
+                NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, start, end_row).ToArray();
+                foreach (NpzDataRow npzdatarow in npzdatarows)
+                {
+                    Data obj = new Data() { colums_ = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToArray() };
+                    DataList_.Add(obj);
+                }
             }
-            strmRead.Close();
             #endregion
         }
 
@@ -465,109 +466,29 @@ namespace MxExcelAddInUI
         {
             DatabaseList_.Clear();
 
-            FileStream fileStream = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read);
-             BinaryReader binaryReader = new BinaryReader(fileStream);
-            int i = 0;
-            while (true)
+            using (FileStream fileStream = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                i = i + 1;
-                byte[] buffer_name = new byte[1024];
-                byte[] originalheader_arr = new byte[2048];
-                originalheader_arr = binaryReader.ReadBytes(30);
-                String str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
-                short filename_length = originalheader_arr[26];  // the length of file in npz zip file
-                if (filename_length == 0)
-                    break;
-                byte[] filename_buffer = binaryReader.ReadBytes(filename_length);
-                var name_str = System.Text.Encoding.UTF8.GetString(filename_buffer);
-                if (name_str.First() == 0)
-                    break;
-                name_str = name_str.Substring(0, name_str.Length - 4);
-                ushort extra_length = System.BitConverter.ToUInt16(originalheader_arr, 28);
-                byte[] extra_buffer = binaryReader.ReadBytes(extra_length);
-                long origin_position = binaryReader.BaseStream.Position; //npz의 실제 파일을 읽는 곳
-                byte[] tarray = binaryReader.ReadBytes(11);
-                byte[] buffer = new byte[32768];
-                int ii = 0;
-                byte chk = (byte)'\n'; //10
-                while (ii < 32768)
+                 BinaryReader binaryReader = new BinaryReader(fileStream);
+                int i = 0;
+                while (true)
                 {
-                    buffer[ii] = binaryReader.ReadByte();
-                    if (buffer[ii] == chk)
+                    i = i + 1;
+                    byte[] buffer_name = new byte[1024];
+                    byte[] originalheader_arr = new byte[2048];
+                    originalheader_arr = binaryReader.ReadBytes(30);
+                    String str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
+                    short filename_length = originalheader_arr[26];  // the length of file in npz zip file
+                    // past the last entry comes the central directory, which is no local file header
+                    if (filename_length == 0 || System.BitConverter.ToUInt32(originalheader_arr, 0) != 0x04034b50)
                         break;
-                    ii++;
-                }
-                long header_origin_pos = binaryReader.BaseStream.Position;
-                var header_str = System.Text.Encoding.UTF8.GetString(buffer);
-                int inx = header_str.IndexOf("descr") - 1;
-                header_str = header_str.Substring(inx, header_str.Length - (inx + 1));
-                string[] header_splitted = header_str.Split(new[] { '\n' });
-                Tuple<ulong, ulong> rows_cols = header_parsing(header_splitted[0]);
-                DatabaseList_.Add(new NpzDatabase()
-                {
-                    Name_ = name_str, Rows_ = rows_cols.Item1, Cols_ = rows_cols.Item2,
-                    HeaderStreamPosition_ = origin_position, DataStreamPosition_ = header_origin_pos, HeaderStr = header_splitted[0],                    
-                });
-
-                try
-                {
-                    long data_stream_length = entry_size(originalheader_arr, extra_buffer);
-                    binaryReader.BaseStream.Seek(origin_position, SeekOrigin.Begin);
-                    binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
-                }
-                catch (Exception e)
-                {
-                    break;
-                }
-            }
-            fileStream.Close();
-            return DatabaseList_;
-        }
-        public override double[,] get_array_data(Data row_d, int column)
-        {
-            NpzColumnInfo info = ColumnInfoList_[column] as NpzColumnInfo;
-            int row_size = info.ShapeRow_;
-            int column_size = info.ShapeCol_;
-            int total_byte = column_size * 8;
-            double[,] data_arr = new double[row_size, column_size];
-
-            byte[] data_buffer = row_d.colums_[column] as byte[];
-            for (int i = 0; i < row_size; i++)
-            {
-                for(int j = 0; j < column_size; j++)
-                {
-                    data_arr[i, j] = BitConverter.ToDouble(data_buffer, i * total_byte + j * 8);
-                }
-                
-            }
-            return data_arr;
-        }
-        /// <summary>
-        /// Updates ColumnInfoList_
-        /// </summary>
-        /// <param name="database_name"></param>
-        public override void load_data_column(string database_name)  // for provider1
-        {
-            FileStream fileStream = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read);
-             BinaryReader binaryReader = new BinaryReader(fileStream);
-            int i = 0;
-            while (true)
-            {
-                i = i + 1;
-                byte[] buffer_name = new byte[1024];
-                byte[] originalheader_arr = new byte[2048];
-                originalheader_arr = binaryReader.ReadBytes(30);
-                string str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
-                short filename_length = originalheader_arr[26];  // the length of file in npz zip file
-                byte[] filename_buffer = binaryReader.ReadBytes(filename_length);
-                var name_str = System.Text.Encoding.UTF8.GetString(filename_buffer);
-                name_str = name_str.Substring(0, name_str.Length - 4);
-                ushort extra_length = System.BitConverter.ToUInt16(originalheader_arr, 28);
-                byte[] extra_buffer = binaryReader.ReadBytes(extra_length);
-                //--------------------------------
-                // read header
-                if (name_str.ToUpper() == database_name.ToUpper() || (Read_first_ && name_str.ToUpper()!= "__METADATA__INFO"))
-                {
+                    byte[] filename_buffer = binaryReader.ReadBytes(filename_length);
+                    var name_str = System.Text.Encoding.UTF8.GetString(filename_buffer);
+                    if (name_str.First() == 0)
+                        break;
+                    name_str = name_str.Substring(0, name_str.Length - 4);
+                    ushort extra_length = System.BitConverter.ToUInt16(originalheader_arr, 28);
+                    byte[] extra_buffer = binaryReader.ReadBytes(extra_length);
+                    long origin_position = binaryReader.BaseStream.Position; //npz의 실제 파일을 읽는 곳
                     byte[] tarray = binaryReader.ReadBytes(11);
                     byte[] buffer = new byte[32768];
                     int ii = 0;
@@ -579,34 +500,126 @@ namespace MxExcelAddInUI
                             break;
                         ii++;
                     }
+                    long header_origin_pos = binaryReader.BaseStream.Position;
                     var header_str = System.Text.Encoding.UTF8.GetString(buffer);
                     int inx = header_str.IndexOf("descr") - 1;
                     header_str = header_str.Substring(inx, header_str.Length - (inx + 1));
                     string[] header_splitted = header_str.Split(new[] { '\n' });
                     Tuple<ulong, ulong> rows_cols = header_parsing(header_splitted[0]);
-                    break;
+                    DatabaseList_.Add(new NpzDatabase()
+                    {
+                        Name_ = name_str, Rows_ = rows_cols.Item1, Cols_ = rows_cols.Item2,
+                        HeaderStreamPosition_ = origin_position, DataStreamPosition_ = header_origin_pos, HeaderStr = header_splitted[0],                    
+                    });
+
+                    try
+                    {
+                        long data_stream_length = entry_size(originalheader_arr, extra_buffer);
+                        binaryReader.BaseStream.Seek(origin_position, SeekOrigin.Begin);
+                        binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
+                    }
+                    catch (Exception e)
+                    {
+                        break;
+                    }
                 }
-                try
-                {
-                    long data_stream_length = entry_size(originalheader_arr, extra_buffer);
-                    binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
-                }
-                catch (Exception e)
-                {
-                    break;
-                }
-                if (i > 100)
-                    break;
             }
-            fileStream.Close();
+            return DatabaseList_;
+        }
+        public override double[,] get_array_data(Data row_d, int column)
+        {
+            NpzColumnInfo info = ColumnInfoList_[column] as NpzColumnInfo;
+            int row_size = info.ShapeRow_;
+            int column_size = info.ShapeCol_;
+            int byte_size = info.DataTypeByte_;  // the element's: 4 for float and int32, 8 for double and int64
+            int total_byte = column_size * byte_size;
+            bool is_int = info.TypeName_.StartsWith("int");
+            double[,] data_arr = new double[row_size, column_size];
+
+            byte[] data_buffer = row_d.colums_[column] as byte[];
+            for (int i = 0; i < row_size; i++)
+            {
+                for(int j = 0; j < column_size; j++)
+                {
+                    int pos = i * total_byte + j * byte_size;
+                    if (byte_size == 4)
+                        data_arr[i, j] = is_int ? BitConverter.ToInt32(data_buffer, pos) : BitConverter.ToSingle(data_buffer, pos);
+                    else
+                        data_arr[i, j] = is_int ? BitConverter.ToInt64(data_buffer, pos) : BitConverter.ToDouble(data_buffer, pos);
+                }
+                
+            }
+            return data_arr;
+        }
+        /// <summary>
+        /// Updates ColumnInfoList_
+        /// </summary>
+        /// <param name="database_name"></param>
+        public override void load_data_column(string database_name)  // for provider1
+        {
+            using (FileStream fileStream = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                 BinaryReader binaryReader = new BinaryReader(fileStream);
+                int i = 0;
+                while (true)
+                {
+                    i = i + 1;
+                    byte[] buffer_name = new byte[1024];
+                    byte[] originalheader_arr = new byte[2048];
+                    originalheader_arr = binaryReader.ReadBytes(30);
+                    string str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
+                    short filename_length = originalheader_arr[26];  // the length of file in npz zip file
+                    // past the last entry comes the central directory: the name is not in the file
+                    if (System.BitConverter.ToUInt32(originalheader_arr, 0) != 0x04034b50)
+                        break;
+                    byte[] filename_buffer = binaryReader.ReadBytes(filename_length);
+                    var name_str = System.Text.Encoding.UTF8.GetString(filename_buffer);
+                    name_str = name_str.Substring(0, name_str.Length - 4);
+                    ushort extra_length = System.BitConverter.ToUInt16(originalheader_arr, 28);
+                    byte[] extra_buffer = binaryReader.ReadBytes(extra_length);
+                    //--------------------------------
+                    // read header
+                    if (name_str.ToUpper() == database_name.ToUpper() || (Read_first_ && name_str.ToUpper()!= "__METADATA__INFO"))
+                    {
+                        byte[] tarray = binaryReader.ReadBytes(11);
+                        byte[] buffer = new byte[32768];
+                        int ii = 0;
+                        byte chk = (byte)'\n'; //10
+                        while (ii < 32768)
+                        {
+                            buffer[ii] = binaryReader.ReadByte();
+                            if (buffer[ii] == chk)
+                                break;
+                            ii++;
+                        }
+                        var header_str = System.Text.Encoding.UTF8.GetString(buffer);
+                        int inx = header_str.IndexOf("descr") - 1;
+                        header_str = header_str.Substring(inx, header_str.Length - (inx + 1));
+                        string[] header_splitted = header_str.Split(new[] { '\n' });
+                        Tuple<ulong, ulong> rows_cols = header_parsing(header_splitted[0]);
+                        break;
+                    }
+                    try
+                    {
+                        long data_stream_length = entry_size(originalheader_arr, extra_buffer);
+                        binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
+                    }
+                    catch (Exception e)
+                    {
+                        break;
+                    }
+                    if (i > 100)
+                        break;
+                }
+            }
         }
 
         public override void write_csv(string path, string dbname, int start, ulong end)
     {
             using (System.IO.StreamWriter file = new System.IO.StreamWriter(path))
+            using (FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 StringBuilder sb = new StringBuilder();
-                FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read);
                 BinaryReader binaryReader = new BinaryReader(strmRead);
 
                 NpzDatabase ndb = DatabaseList_.Where(d => d.Name_ == dbname).First() as NpzDatabase;
@@ -627,12 +640,13 @@ namespace MxExcelAddInUI
                 bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
                 FilterCount_ = 0;
                 var selected_indexes = ColumnInfoList_.Where(c => c.IsSelected_).Select(c => c.No_);
-                for (ulong k = 0; k < MaxPage_; k++)
+                // the rows from start up to, not including, end, a page of 1000 rows at a time
+                for (ulong k = StartRow_ / 1000; Math.Max(k * 1000, StartRow_) < EndRow_; k++)
                 {
-                    StartRow_ = (k) * 1000;
-                    EndRow_ = Math.Min(((k + 1) * 1000) - 1, TotalRow_ - 1);
+                    ulong page_start = Math.Max(k * 1000, StartRow_);
+                    ulong page_end = Math.Min(((k + 1) * 1000) - 1, EndRow_ - 1);
                     binaryReader.BaseStream.Seek(ndb.DataStreamPosition_, System.IO.SeekOrigin.Begin);
-                    NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, (int)StartRow_, (int)EndRow_).ToArray();
+                    NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, (int)page_start, (int)page_end).ToArray();
                     foreach (NpzDataRow npzdatarow in npzdatarows)
                     {
                         IEnumerable<object> filtered_row = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToList().Where((c, j) => selected_indexes.Contains(j));
@@ -640,54 +654,54 @@ namespace MxExcelAddInUI
                         file.WriteLine(string.Join(",", filtered_row));
                     }
                 }
-                strmRead.Close();
             }
         }
         // write all records into byte array
         public byte[] write_byte_arr(string dbname)
         {
             StringBuilder sb = new StringBuilder();
-            FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read);
-            NpzDatabase ndb = DatabaseList_.Where(d => d.Name_ == dbname).First() as NpzDatabase;
-            BinaryReader binaryReader = new BinaryReader(strmRead);
-            if (ndb == null)
-                return null;
-            TotalRow_ = ndb.Rows_;
-            MaxPage_ = Math.Round((decimal)(TotalRow_ / 1000)) + 1;
-
-            ulong end_row = TotalRow_;
-            ulong start_row = 0;
-
-            int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
-            MemoryStream contents = new MemoryStream();
-            byte[] data_buffer = new byte[data_buffer_size];
-
-            int sum = 0;
-            int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
-            int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
-            bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
-
-            // writing header
-            string[] headers = ColumnInfoList_.Select(c => c.Name_).ToArray();
-            sb.AppendLine(String.Join(",", headers));
-
-            // writing contents
-            for (ulong k = 0; k < MaxPage_; k++)
+            using (FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                start_row = (k) * 1000;
-                end_row = Math.Min(((k + 1) * 1000) - 1, TotalRow_ - 1);
-                binaryReader.BaseStream.Seek(ndb.DataStreamPosition_, System.IO.SeekOrigin.Begin);
-                NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, (int)start_row, (int)end_row).ToArray();
-                foreach (NpzDataRow npzdatarow in npzdatarows)
-                {
-                    object[] df;
-                    df = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToArray();
-                    sb.AppendLine(String.Join(",", df));
-                }
-            }
+                NpzDatabase ndb = DatabaseList_.Where(d => d.Name_ == dbname).First() as NpzDatabase;
+                BinaryReader binaryReader = new BinaryReader(strmRead);
+                if (ndb == null)
+                    return null;
+                TotalRow_ = ndb.Rows_;
+                MaxPage_ = Math.Round((decimal)(TotalRow_ / 1000)) + 1;
 
-            strmRead.Close();
-            return Encoding.UTF8.GetBytes(sb.ToString());
+                ulong end_row = TotalRow_;
+                ulong start_row = 0;
+
+                int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
+                MemoryStream contents = new MemoryStream();
+                byte[] data_buffer = new byte[data_buffer_size];
+
+                int sum = 0;
+                int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
+                int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
+                bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
+
+                // writing header
+                string[] headers = ColumnInfoList_.Select(c => c.Name_).ToArray();
+                sb.AppendLine(String.Join(",", headers));
+
+                // writing contents
+                for (ulong k = 0; k < MaxPage_; k++)
+                {
+                    start_row = (k) * 1000;
+                    end_row = Math.Min(((k + 1) * 1000) - 1, TotalRow_ - 1);
+                    binaryReader.BaseStream.Seek(ndb.DataStreamPosition_, System.IO.SeekOrigin.Begin);
+                    NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, (int)start_row, (int)end_row).ToArray();
+                    foreach (NpzDataRow npzdatarow in npzdatarows)
+                    {
+                        object[] df;
+                        df = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToArray();
+                        sb.AppendLine(String.Join(",", df));
+                    }
+                }
+
+                return Encoding.UTF8.GetBytes(sb.ToString());
+            }
         }
     }
 }
