@@ -68,9 +68,13 @@ namespace MxExcelAddInUI
 
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
-            // Save errors are logged inside save(), so the dialog still closes with a true result.
+            // Save errors are logged inside save(); the dialog then stays open with the edits.
             // Parent must be the hosting Window.
-            this.ViewModel_.save();
+            if (this.ViewModel_.save() == false)
+            {
+                MessageBox.Show("setting file save fail");
+                return;
+            }
             ((Window)this.Parent).DialogResult = true;
             ((Window)this.Parent).Close();
         }

@@ -84,7 +84,10 @@ namespace MxExcelAddInUI
             return widget;
         }
 
-        public void save()
+        /// <summary>
+        /// Writes settings.json; false when that fails (the error is logged).
+        /// </summary>
+        public bool save()
         {
             try
             {
@@ -97,10 +100,12 @@ namespace MxExcelAddInUI
                 // Raised on this view model after every write attempt that does not throw, so
                 // listeners can reread the repository folder.
                 RaisePropertyChanged("RepositoryDirectory_");
+                return true;
             }
             catch (Exception ex)
             {
                 ThisAddIn.LogViewModel_.addOutput("setting file save fail : " + ex.Message);
+                return false;
             }
         }
 
