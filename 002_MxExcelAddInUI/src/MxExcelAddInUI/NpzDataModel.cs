@@ -447,6 +447,15 @@ namespace MxExcelAddInUI
 
 
         /// <summary>
+        /// Whether the 30 bytes read are a zip entry's local header; past the last entry comes the
+        /// central directory, whose records have another signature.
+        /// </summary>
+        static bool is_local_header(byte[] header)
+        {
+            return BitConverter.ToUInt32(header, 0) == 0x04034b50;
+        }
+
+        /// <summary>
         /// The size of a zip entry from its local header; numpy writes 0xFFFFFFFF there and the
         /// size into the zip64 extra field (id 1, whose first 8 bytes are the uncompressed size).
         /// </summary>
@@ -478,8 +487,7 @@ namespace MxExcelAddInUI
                     originalheader_arr = binaryReader.ReadBytes(30);
                     String str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
                     short filename_length = originalheader_arr[26];  // the length of file in npz zip file
-                    // past the last entry comes the central directory, which is no local file header
-                    if (filename_length == 0 || System.BitConverter.ToUInt32(originalheader_arr, 0) != 0x04034b50)
+                    if (filename_length == 0 || !is_local_header(originalheader_arr))
                         break;
                     byte[] filename_buffer = binaryReader.ReadBytes(filename_length);
                     var name_str = System.Text.Encoding.UTF8.GetString(filename_buffer);
@@ -569,8 +577,8 @@ namespace MxExcelAddInUI
                     originalheader_arr = binaryReader.ReadBytes(30);
                     string str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
                     short filename_length = originalheader_arr[26];  // the length of file in npz zip file
-                    // past the last entry comes the central directory: the name is not in the file
-                    if (System.BitConverter.ToUInt32(originalheader_arr, 0) != 0x04034b50)
+                    // no entry left: the name is not in the file
+                    if (!is_local_header(originalheader_arr))
                         break;
                     byte[] filename_buffer = binaryReader.ReadBytes(filename_length);
                     var name_str = System.Text.Encoding.UTF8.GetString(filename_buffer);
