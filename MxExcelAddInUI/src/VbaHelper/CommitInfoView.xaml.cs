@@ -29,7 +29,7 @@ namespace VbaHelper
         /// Assumes this control is the direct Content of a window opened with ShowDialog. Otherwise
         /// the cast or the DialogResult assignment throws.
         /// </summary>
-        private void OKButton_lick(object sender, RoutedEventArgs e)
+        private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             ((Window)this.Parent).DialogResult = true;
             ((Window)this.Parent).Close();
