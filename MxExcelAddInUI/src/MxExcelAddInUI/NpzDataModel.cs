@@ -187,7 +187,6 @@ namespace MxExcelAddInUI
         {
             public override void parsing(string str)
             {
-                string tuple = UserFunctions.GetNestedString(str, '[', ']');
                 #region shape 확인
                 List<string> columnstr_splitted = UserFunctions.SplitColumnHeader(str);
                 string tuple_name_string = UserFunctions.GetNestedString(columnstr_splitted[0], '(', ')');
@@ -234,7 +233,6 @@ namespace MxExcelAddInUI
                 IsCustom_ = false;
                 if (splitted_str.Count > 2)
                 {
-                    string overtype_str = splitted_str[2];
                     string[] names_column = splitted_str[2].Replace("(", "").Replace(")", "").Split(',');
                     ShapeRow_ = Convert.ToInt32(names_column[0].Replace("L", ""));
                     if (names_column[1] != "")
@@ -276,7 +274,6 @@ namespace MxExcelAddInUI
                 IsCustom_ = false;
                 if (columnstr_splitted.Count > 2)
                 {
-                    string overtype_str = columnstr_splitted[2];
                     string[] names_column = columnstr_splitted[2].Replace("(", "").Replace(")", "").Split(',');
                     ShapeRow_ = Convert.ToInt32(names_column[0].Replace("L", ""));
                     if (names_column[1] != "")
@@ -316,9 +313,7 @@ namespace MxExcelAddInUI
                 int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
                 byte[] data_buffer = new byte[data_buffer_size];
 
-                int sum = 0;
                 int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
-                int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
                 bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
 
                 NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, start, end_row).ToArray();
@@ -361,7 +356,7 @@ namespace MxExcelAddInUI
         {
             ColumnInfoList_.Clear();
             string tuple_str = UserFunctions.GetNestedString(header, '[', ']');
-            string tuple_descr_str = tuple_str;
+            string tuple_descr_str;
             if (tuple_str == null)
             {
                 NpzColumnInfo_Array info = new NpzColumnInfo_Array();
@@ -478,14 +473,9 @@ namespace MxExcelAddInUI
             using (FileStream fileStream = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                  BinaryReader binaryReader = new BinaryReader(fileStream);
-                int i = 0;
                 while (true)
                 {
-                    i = i + 1;
-                    byte[] buffer_name = new byte[1024];
-                    byte[] originalheader_arr = new byte[2048];
-                    originalheader_arr = binaryReader.ReadBytes(30);
-                    String str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
+                    byte[] originalheader_arr = binaryReader.ReadBytes(30);
                     short filename_length = originalheader_arr[26];  // the length of file in npz zip file
                     if (filename_length == 0 || !is_local_header(originalheader_arr))
                         break;
@@ -497,7 +487,7 @@ namespace MxExcelAddInUI
                     ushort extra_length = System.BitConverter.ToUInt16(originalheader_arr, 28);
                     byte[] extra_buffer = binaryReader.ReadBytes(extra_length);
                     long origin_position = binaryReader.BaseStream.Position; //npz의 실제 파일을 읽는 곳
-                    byte[] tarray = binaryReader.ReadBytes(11);
+                    binaryReader.ReadBytes(11); // the .npy magic, version and header length, and the header's "{"
                     byte[] buffer = new byte[32768];
                     int ii = 0;
                     byte chk = (byte)'\n'; //10
@@ -526,7 +516,7 @@ namespace MxExcelAddInUI
                         binaryReader.BaseStream.Seek(origin_position, SeekOrigin.Begin);
                         binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
                         break;
                     }
@@ -572,10 +562,7 @@ namespace MxExcelAddInUI
                 while (true)
                 {
                     i = i + 1;
-                    byte[] buffer_name = new byte[1024];
-                    byte[] originalheader_arr = new byte[2048];
-                    originalheader_arr = binaryReader.ReadBytes(30);
-                    string str = System.Text.Encoding.UTF8.GetString(originalheader_arr);
+                    byte[] originalheader_arr = binaryReader.ReadBytes(30);
                     short filename_length = originalheader_arr[26];  // the length of file in npz zip file
                     // no entry left: the name is not in the file
                     if (!is_local_header(originalheader_arr))
@@ -589,7 +576,7 @@ namespace MxExcelAddInUI
                     // read header
                     if (name_str.ToUpper() == database_name.ToUpper() || (Read_first_ && name_str.ToUpper()!= "__METADATA__INFO"))
                     {
-                        byte[] tarray = binaryReader.ReadBytes(11);
+                        binaryReader.ReadBytes(11); // the .npy magic, version and header length, and the header's "{"
                         byte[] buffer = new byte[32768];
                         int ii = 0;
                         byte chk = (byte)'\n'; //10
@@ -604,7 +591,7 @@ namespace MxExcelAddInUI
                         int inx = header_str.IndexOf("descr") - 1;
                         header_str = header_str.Substring(inx, header_str.Length - (inx + 1));
                         string[] header_splitted = header_str.Split(new[] { '\n' });
-                        Tuple<ulong, ulong> rows_cols = header_parsing(header_splitted[0]);
+                        header_parsing(header_splitted[0]);
                         break;
                     }
                     try
@@ -612,7 +599,7 @@ namespace MxExcelAddInUI
                         long data_stream_length = entry_size(originalheader_arr, extra_buffer);
                         binaryReader.BaseStream.Seek(data_stream_length, SeekOrigin.Current);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
                         break;
                     }
@@ -627,7 +614,6 @@ namespace MxExcelAddInUI
             using (System.IO.StreamWriter file = new System.IO.StreamWriter(path))
             using (FileStream strmRead = new FileStream(FileName_, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                StringBuilder sb = new StringBuilder();
                 BinaryReader binaryReader = new BinaryReader(strmRead);
 
                 NpzDatabase ndb = DatabaseList_.Where(d => d.Name_ == dbname).First() as NpzDatabase;
@@ -642,9 +628,7 @@ namespace MxExcelAddInUI
                 int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
                 byte[] data_buffer = new byte[data_buffer_size];
 
-                int sum = 0;
                 int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
-                int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
                 bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
                 FilterCount_ = 0;
                 var selected_indexes = ColumnInfoList_.Where(c => c.IsSelected_).Select(c => c.No_);
@@ -681,12 +665,9 @@ namespace MxExcelAddInUI
                 ulong start_row = 0;
 
                 int data_buffer_size = ColumnInfoList_.Sum(x => (x as NpzColumnInfo).TotalByte_);
-                MemoryStream contents = new MemoryStream();
                 byte[] data_buffer = new byte[data_buffer_size];
 
-                int sum = 0;
                 int[] data_byte_info = ColumnInfoList_.Select(x => (x as NpzColumnInfo).TotalByte_).ToArray();
-                int[] data_accumul = ColumnInfoList_.Select(x => sum += (x as NpzColumnInfo).TotalByte_).ToArray();
                 bool[] data_is_custom = ColumnInfoList_.Select(x => (x as NpzColumnInfo).IsCustom_).ToArray();
 
                 // writing header
@@ -702,8 +683,7 @@ namespace MxExcelAddInUI
                     NpzDataRow[] npzdatarows = read_data_page(data_byte_info, data_buffer, data_is_custom, ColumnInfoList_.ToList(), binaryReader, (int)start_row, (int)end_row).ToArray();
                     foreach (NpzDataRow npzdatarow in npzdatarows)
                     {
-                        object[] df;
-                        df = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToArray();
+                        object[] df = npzdatarow.NpzDataCols_.Select(c => c.Value_).ToArray();
                         sb.AppendLine(String.Join(",", df));
                     }
                 }
