@@ -30,9 +30,7 @@ namespace GitHelper
         /// <returns></returns>
         public static String init(String path)
         {
-            var repo_path = Repository.Init(path);
-
-            return repo_path;
+            return Repository.Init(path);
         }
 
         /// <summary>

@@ -45,15 +45,13 @@ namespace MxExcelAddInUI
             try
             {
                 MSDASC.DataLinks dl = new MSDASC.DataLinks();
-                ADODB._Connection cn = new ADODB.Connection();
-
                 // Get new connection
-                cn = (ADODB._Connection)dl.PromptNew();
+                ADODB._Connection cn = (ADODB._Connection)dl.PromptNew();
                 // PromptNew returns null when the dialog is cancelled. The name chosen above is
                 // then dropped and the list is unchanged.
                 if (cn != null)
                 {
-                    connection.ConnectionStr_ = cn.ConnectionString.ToString();
+                    connection.ConnectionStr_ = cn.ConnectionString;
                     ViewModel_.DbConnectionList_.Add(connection);
                 }
             }
@@ -87,7 +85,7 @@ namespace MxExcelAddInUI
                 cn.ConnectionString = select.ConnectionStr_;
                 // PromptEdit takes the connection by reference and edits it in place. The new
                 // string is read back from cn only when the user confirms.
-                object obj = (object)cn;
+                object obj = cn;
 
                 try
                 {
@@ -121,7 +119,7 @@ namespace MxExcelAddInUI
                 {
                     // Get new connection
                     cn = (ADODB._Connection)dl.PromptNew();
-                    conn.ConnectionStr_ = cn.ConnectionString.ToString();
+                    conn.ConnectionStr_ = cn.ConnectionString;
                 }
                 catch (Exception ex)
                 {
@@ -132,7 +130,7 @@ namespace MxExcelAddInUI
             {
                 cn = new ADODB.Connection();
                 cn.ConnectionString = conn.ConnectionStr_;
-                object obj = (object)cn;
+                object obj = cn;
 
                 try
                 {

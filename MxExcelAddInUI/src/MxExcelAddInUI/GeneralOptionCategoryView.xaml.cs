@@ -75,12 +75,12 @@ namespace MxExcelAddInUI
         {
             try
             {
-                // The result is unused. Only the exception matters, since GetFullPath throws on
-                // malformed text such as illegal path characters.
-                string fullPath = System.IO.Path.GetFullPath(tb.Text);
+                // Only the exception matters, since GetFullPath throws on malformed text such as
+                // illegal path characters.
+                System.IO.Path.GetFullPath(tb.Text);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 tb.BorderBrush = Brushes.Red;
                 tb.Foreground = Brushes.Red;

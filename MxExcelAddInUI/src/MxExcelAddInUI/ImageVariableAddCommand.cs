@@ -39,7 +39,7 @@ namespace MxExcelAddInUI {
 
                 // Only a single Picture or a DrawingObjects selection continues; anything else
                 // shows a message and stops.
-                var typeName = (string)Information.TypeName(Globals.ThisAddIn.Application.Selection);
+                var typeName = Information.TypeName(Globals.ThisAddIn.Application.Selection);
 
                 if (typeName == "Picture") {
                     Picture p = Globals.ThisAddIn.Application.Selection as Picture;
@@ -59,7 +59,6 @@ namespace MxExcelAddInUI {
 
                     // A group has no single name, so its summary is "Pictures".
                     picName = "Pictures";
-                    var n = dObjs.Count;
                 }
                 else {
                     System.Windows.Forms.MessageBox.Show("Image is not selected.");

@@ -81,8 +81,7 @@ namespace MxExcelAddInUI
 
 
                 MatrixVariableAddViewModel vm = new MatrixVariableAddViewModel();
-                var v = vm.view();
-                var view = v as MatrixVariableAddView;
+                var view = vm.view() as MatrixVariableAddView;
 
                 // Names already in the current workspace. They seed both the proposed name and the
                 // dialog's live duplicate check.

@@ -128,7 +128,7 @@ namespace MxExcelAddInUI
                 DataOptionCategory_ = vm.DataOptionCategory_;
                 GitOptionCategory_ = vm.GitOptionCategory_;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 ThisAddIn.LogViewModel_.addOutput("settings.json file load error.");
             }

@@ -294,7 +294,7 @@ namespace MxExcelAddInUI
         public void initialize()
         {
             // mxdex 라이브러리가 설치되었는지 체크한다.
-            IsRunnable_ = Interpreter_.IsInstalled_ & (Interpreter_.get_library(LibName_) == null ? false : true);
+            IsRunnable_ = Interpreter_.IsInstalled_ & (Interpreter_.get_library(LibName_) != null);
 
             // Each call regenerates the source without hardcoded data and writes it to the file
             // named below.

@@ -34,8 +34,6 @@ namespace VbaHelper
         {
             CodeContext_ = code;
             var tree = VisualBasicSyntaxTree.ParseText(code);
-            // Get the root CompilationUnitSyntax.
-            var compilationUnitSyntax = tree.GetCompilationUnitRoot();
 
             // The last line is zero-based, so one is added. A trailing newline counts as an extra
             // line.

@@ -73,10 +73,9 @@ namespace VbaHelper
 
             try
             {
-                var appPath = SystemVariables.ApplicationDirectory_.ToLower();
                 if (System.IO.Directory.Exists(Path_) == false)
                 {
-                    var error = "repository does not exist - " + Path_; ;
+                    var error = "repository does not exist - " + Path_;
                     System.Windows.MessageBox.Show(error);
                     ThisAddIn.LogViewModel_.addOutput(error);
                     // Thrown only to reach the catch below. The message box is shown first.

@@ -206,15 +206,13 @@ namespace VbaHelper
                 UpdateDate_ = DateTime.ParseExact(jsonCls.update_date, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture),
                 Description_ = jsonCls.description
             };
-            packageInfo.License_ = jsonCls.license;
             // Components keep the dictionary's key order. Each one holds placeholder text until
             // its code is downloaded.
             foreach (string compName in jsonCls.components.Keys)
             {
-                string namee = compName;
                 string type = jsonCls.components[compName].comp_type;
                 string description = jsonCls.components[compName].description;
-                ComponentInfo componentInfo = new ComponentInfo(namee, type, packageInfo)
+                ComponentInfo componentInfo = new ComponentInfo(compName, type, packageInfo)
                 {
                     Description_ = description,
                     CodeContext_ = "not downloaded",
@@ -223,7 +221,7 @@ namespace VbaHelper
             }
 
             // A package with zero components cannot be installed.
-            remotePackageItem.IsInstallable_ = packageInfo.ComponentInfos_.Count > 0 ? true : false;
+            remotePackageItem.IsInstallable_ = packageInfo.ComponentInfos_.Count > 0;
             remotePackageItem.PackageInfo_ = packageInfo;
             return remotePackageItem;
         }
